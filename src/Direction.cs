@@ -1,0 +1,10 @@
+/// <summary>
+/// Four compass directions.
+/// </summary>
+public enum Direction
+{
+    North,
+    West,
+    East,
+    South
+}
