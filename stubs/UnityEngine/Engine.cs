@@ -67,10 +67,11 @@ namespace UnityEngine
             }
         }
 
-        // Reads commands until the input ends or Application.Quit.
+        // Reads commands until the input ends or Application.Quit; every button starts up.
         public static void Run(TextReader input)
         {
             s_quit = false;
+            s_buttons = s_previousButtons = new HashSet<string>();
             string line;
             while (!s_quit && (line = input.ReadLine()) != null)
             {
