@@ -193,4 +193,151 @@ public class CombatTests
         Assert.Same(first, CoinFactory.instance.Create(Vector3.zero));
         Assert.True(first.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void MeleeEnemyWalksUpAndHitsAndStuns()
+    {
+        Play("1 Jump\n2\n");
+        MeleeEnemy melee = GameManager.instance.mapManager.GetMap().transform.GetChild(0).GetComponent<MeleeEnemy>();
+        Run("30\n");
+        Assert.True(melee.transform.position.magnitude < new Vector3(3f, -4f, 3f).magnitude - 0.5f);
+        Run("120\n");
+        Assert.Equal(9, Player.GetGold());
+        Assert.Equal(0.3f, Player.m_stunDuration);
+    }
+
+    [Fact]
+    public void MeleeHitMissesAPlayerWhoLeftTheHitbox()
+    {
+        Play("1 Jump\n2\n");
+        MeleeEnemy melee = GameManager.instance.mapManager.GetMap().transform.GetChild(0).GetComponent<MeleeEnemy>();
+        RunUntil(() => Field<bool>(melee, "m_attackLaunched"));
+        Run("1\n");
+        Player.transform.position += 3f * (Player.transform.position - melee.transform.position).normalized;
+        Run("30\n");
+        Assert.Equal(10, Player.GetGold());
+        Assert.Equal(-1f, Player.m_stunDuration);
+    }
+
+    private static (List<CannonBall> active, List<CannonBall> inactive) Balls()
+    {
+        return (Field<List<CannonBall>>(CannonBallFactory.instance, "m_activeCannonBalls"), Field<List<CannonBall>>(CannonBallFactory.instance, "m_inactiveCannonBalls"));
+    }
+
+    private static RangedEnemy EnterRangedRoom()
+    {
+        Play("1 Jump\n2\n");
+        GameManager.instance.mapManager.LoadMap(1);
+        return GameManager.instance.mapManager.GetMap().transform.GetChild(0).GetComponent<RangedEnemy>();
+    }
+
+    [Fact]
+    public void RangedEnemyShootsBallsThatHitThePlayerAndReturnToThePool()
+    {
+        EnterRangedRoom();
+        RunUntil(() => Balls().active.Count == 1);
+        CannonBall ball = Balls().active[0];
+        RunUntil(() => Balls().active.Count == 0, 60);
+        Assert.Equal(9, Player.GetGold());
+        Assert.Equal(new List<CannonBall> { ball }, Balls().inactive);
+        Assert.False(ball.gameObject.activeSelf);
+        // The next shot reuses it.
+        RunUntil(() => Balls().active.Count == 1);
+        Assert.Same(ball, Balls().active[0]);
+    }
+
+    [Fact]
+    public void RangedEnemyKeepsItsDistanceAndMissedBallsExpire()
+    {
+        RangedEnemy ranged = EnterRangedRoom();
+        Run("1\n");
+        // Too close: it backs away; too far: it comes closer; neither while its attack plays.
+        ranged.transform.position = new Vector3(1.5f, -4f, 0f);
+        RunUntil(() => !Field<bool>(ranged, "m_animationLaunched"));
+        Run("10\n");
+        Assert.True(ranged.transform.position.x > 1.7f);
+        Player.transform.position = new Vector3(-4.9f, -4f, 0f);
+        ranged.transform.position = new Vector3(4.9f, -4f, 0f);
+        RunUntil(() => !Field<bool>(ranged, "m_animationLaunched"));
+        Run("10\n");
+        Assert.True(ranged.transform.position.x < 4.7f);
+
+        // A ball that misses flies on until its duration ends, then goes back to the pool.
+        RunUntil(() => Balls().active.Count == 1);
+        CannonBall ball = Balls().active[0];
+        int gold = Player.GetGold();
+        Player.transform.position = new Vector3(-4.9f, -4f, 4.9f);
+        Run("140\n");
+        Assert.True(ball.gameObject.activeSelf);
+        Run("20\n");
+        Assert.False(ball.gameObject.activeSelf);
+        Assert.Contains(ball, Balls().inactive);
+        Assert.Equal(gold, Player.GetGold());
+    }
+
+    [Fact]
+    public void DeathFadesInTheDeathScreenAndJumpGoesBackToTheMenu()
+    {
+        Play("1 Jump\n2\n");
+        Player.LoseLife(9);
+        RunUntil(() => Player.GetGold() == 0);
+        Assert.Matches(@"\n  Model \([^\n]*die=trigger", Run("dump\n"));
+        CanvasGroup group = Field<CanvasGroup>(GameManager.instance.deathScreen, "m_group");
+        UnityEngine.UI.Text text = Field<UnityEngine.UI.Text>(GameManager.instance.deathScreen, "m_interactionText");
+        Run("100\n");
+        Assert.Equal(0f, group.alpha);
+        Run("30\n");
+        Assert.InRange(group.alpha, 0.3f, 0.9f);
+        Assert.False(text.enabled);
+        Run("30\n");
+        Assert.Equal(1f, group.alpha);
+        Assert.True(text.enabled);
+        Assert.Contains("Scene MainMenu loaded", Run("1 Jump\n"));
+
+        Run("1 Jump\n2\n");
+        Assert.Equal(10, Player.GetGold());
+        Assert.Equal(1, GameManager.instance.EnemyCount());
+        Assert.Equal("MeleeRoom", GameManager.instance.mapManager.GetMap().name);
+        Assert.Empty(ActiveCoins());
+        Assert.Equal(0f, Field<CanvasGroup>(GameManager.instance.deathScreen, "m_group").alpha);
+    }
+
+    [Fact]
+    public void OnlyTheHitThatEmptiesTheGoldKillsAndJumpHeldWaitsForTheFade()
+    {
+        Play("1 Jump\n2\n");
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Engine.Out = log;
+        Player.LoseLife(9);
+        Player.Hit(3);
+        Player.Hit(1);
+        Assert.Equal(0, Player.GetGold());
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "Player has been killed"));
+        Assert.DoesNotContain("Scene MainMenu loaded", Run("150 Jump\n"));
+        Assert.Contains("Scene MainMenu loaded", Run("10 Jump\n"));
+    }
+
+    [Fact]
+    public void HudShowsCooldownsAndGold()
+    {
+        StartWithMeleeAt(4f);
+        Transform canvas = GameManager.instance.foreground.transform.parent;
+        HUDManager hud = canvas.GetChild(1).GetComponent<HUDManager>();
+        UnityEngine.UI.Text gold = canvas.GetChild(2).GetComponent<UnityEngine.UI.Text>();
+        Run("1 Horizontal=0.01 Fire1 Fire3\n5\n");
+        Assert.InRange(hud.skill1image.fillAmount, 0.1f, 0.3f);
+        Assert.Equal(0.5f, hud.skill1image.color.a);
+        Assert.Equal(1f, hud.skill2image.fillAmount);
+        Assert.Equal(1f, hud.skill2image.color.a);
+        Assert.Equal(0f, hud.skill3image.fillAmount);
+        Assert.Equal(0.5f, hud.skill3image.color.a);
+        Run("30\n");
+        Assert.Equal(1f, hud.skill1image.fillAmount);
+        Assert.Equal(1f, hud.skill1image.color.a);
+        Player.ultimateAttackTimer = 2;
+        Player.Hit(3);
+        Run("1\n");
+        Assert.Equal(2f / 3f, hud.skill3image.fillAmount, 3);
+        Assert.Equal("7", gold.text);
+    }
 }
