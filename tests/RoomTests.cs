@@ -105,4 +105,129 @@ public class RoomTests
             Assert.Equal(moves, (boss.transform.position - start).magnitude > 0.1f);
         }
     }
+
+    private static InteractionPopUp PopUp => GameManager.instance.interactionPopUp;
+
+    [Fact]
+    public void ShopStallsSellTheirItemOnce()
+    {
+        Transform shop = EnterRoom(2);
+        Run("1\n");
+        ShopRoom room = shop.GetComponent<ShopRoom>();
+        Assert.All(room.itemTriggers, t => Assert.Contains(t.item, room.itemsPool));
+        Assert.All(room.itemTriggers, t => Assert.Same(t.item.material, t.GetComponent<Renderer>().material));
+
+        BuyItemTriggerArea stall = room.itemTriggers[0];
+        Item item = stall.item;
+        Run("20 Horizontal=1\n14 Vertical=-1\n");
+        Assert.True(PopUp.interactionCanvas.enabled);
+        Assert.Equal(item.shopDialog, PopUp.interactionText.text);
+        float speed = Player.movementSpeed;
+        int damage = Player.basicAttackDamage;
+        int width = Player.specialAttackWidth;
+        Run("5 Jump\n");
+        Assert.Equal(10 - item.cost, Player.GetGold());
+        Assert.False(stall.gameObject.activeSelf);
+        Assert.False(PopUp.interactionCanvas.enabled);
+        Assert.True(Player.movementSpeed + Player.basicAttackDamage + Player.specialAttackWidth > speed + damage + width);
+
+        // Leaving a stall hides the pop-up.
+        Run("50 Vertical=1\n");
+        Assert.True(PopUp.interactionCanvas.enabled);
+        Assert.Equal(room.itemTriggers[1].item.shopDialog, PopUp.interactionText.text);
+        Run("20 Horizontal=-1\n");
+        Assert.False(PopUp.interactionCanvas.enabled);
+    }
+
+    [Fact]
+    public void ItemsGiveTheirBonusesAndUnequipTakesThemBack()
+    {
+        EnterRoom(2);
+        Run("1\n");
+        System.Reflection.FieldInfo[] stats = typeof(Player).GetFields();
+        object[] Snapshot() => System.Array.ConvertAll(stats, f => f.GetValue(Player));
+        object[] before = Snapshot();
+        List<Item> pool = GameManager.instance.mapManager.GetMap().GetComponent<ShopRoom>().itemsPool;
+
+        pool[0].Equip(Player);
+        Assert.Equal(2, Player.basicAttackDamage);
+        pool[1].Equip(Player);
+        Assert.Equal((3, 4), (Player.specialAttackWidth, Player.specialAttackLength));
+        pool[2].Equip(Player);
+        Assert.Equal((5f, 0.4f), (Player.movementSpeed, Player.basicAttackCooldown));
+        foreach (Item item in pool)
+        {
+            item.Unequip(Player);
+        }
+        Assert.Equal(before, Snapshot());
+    }
+
+    [Fact]
+    public void GoldGiftGivesGoldAndSilencesTheBlessing()
+    {
+        Transform room = EnterRoom(3);
+        PunctualHelperTriggerArea gift = room.GetChild(0).GetComponent<PunctualHelperTriggerArea>();
+        DurableHelperTriggerArea blessing = room.GetChild(1).GetComponent<DurableHelperTriggerArea>();
+        Run("20 Horizontal=1\n14 Vertical=-1\n");
+        Assert.Equal("Gold Gift: take 5 gold now.", PopUp.interactionText.text);
+        Run("1 Jump\n");
+        Assert.Equal(15, Player.GetGold());
+        Assert.False(gift.isActive);
+        Assert.False(blessing.isActive);
+        Run("1\n1 Jump\n");
+        Assert.Equal(15, Player.GetGold());
+        Run("50 Vertical=1\n1\n1 Jump\n");
+        Assert.False(PopUp.interactionCanvas.enabled);
+        Assert.Equal(1f, Player.m_gainedGoldProportion);
+    }
+
+    [Fact]
+    public void GoldBlessingRaisesTheShareOfLaterKills()
+    {
+        EnterRoom(3);
+        Run("20 Horizontal=1\n14 Vertical=1\n");
+        Assert.Equal("Gold Blessing: enemies drop more gold.", PopUp.interactionText.text);
+        Run("1 Jump\n");
+        Assert.Equal(1.5f, Player.m_gainedGoldProportion);
+        Run("50 Vertical=-1\n1\n1 Jump\n");
+        Assert.Equal(10, Player.GetGold());
+
+        GameManager.instance.mapManager.LoadMap(0);
+        Enemy melee = GameManager.instance.mapManager.GetMap().transform.GetChild(0).GetComponent<Enemy>();
+        melee.Hit(3);
+        Assert.Equal(6, Field<List<Coin>>(CoinFactory.instance, "m_activeCoins").Count);
+    }
+
+    [Fact]
+    public void CanvasAdaptersMatchTheCameraAspect()
+    {
+        foreach ((float aspect, float match) in new[] { (4f / 3f, 0f), (2f, 1f) })
+        {
+            Play("1 Jump\n");
+            Camera.main.aspect = aspect;
+            Run("1\n");
+            CanvasResolutionAdapter adapter = GameManager.instance.foreground.transform.parent.GetComponent<CanvasResolutionAdapter>();
+            Assert.Equal(match, adapter.scaler.matchWidthOrHeight);
+            Assert.Equal(1f - match, PopUp.GetComponent<ReverseCanvasResolutionAdapter>().scaler.matchWidthOrHeight);
+        }
+    }
+
+    [Fact]
+    public void EffectsDisappearAfterTheirDuration()
+    {
+        Play("1 Jump\n2\n");
+        Player.Hit(1);
+        Player.Heal(1);
+        List<Transform> effects = new List<Transform>();
+        for (int i = 1; i < Player.transform.childCount; i++)
+        {
+            effects.Add(Player.transform.GetChild(i));
+        }
+        Assert.Equal(new[] { "DamageSound", "DamageParticles", "CoinSound" }, effects.ConvertAll(e => e.name));
+        Run("50\n");
+        Assert.All(effects, e => Assert.True(e != null));
+        Run("2\n");
+        Assert.All(effects, e => Assert.True(e == null));
+        Assert.Equal(1, Player.transform.childCount);
+    }
 }
