@@ -183,7 +183,6 @@ namespace UnityEngine
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static int Min(int a, int b) => a < b ? a : b;
-        public static float Min(float a, float b) => a < b ? a : b;
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);

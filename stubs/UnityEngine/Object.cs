@@ -127,14 +127,9 @@ namespace UnityEngine
         public override string name
         {
             get { return m_gameObject != null ? m_gameObject.name : base.name; }
-            set { m_gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_gameObject.tag; }
-            set { m_gameObject.tag = value; }
-        }
+        public string tag => m_gameObject.tag;
 
         public T GetComponent<T>()
         {
