@@ -179,17 +179,7 @@ namespace UnityEngine
         {
             s_unloading = true;
             GameObject[] objects = s_objects.ToArray();
-            foreach (Behaviour b in s_behaviours.ToArray())
-            {
-                Refresh(b);
-            }
-            foreach (Behaviour b in s_behaviours.ToArray())
-            {
-                if (b.m_awoken)
-                {
-                    Send(b, "OnDestroy");
-                }
-            }
+            Retire(new List<Behaviour>(s_behaviours));
             foreach (GameObject go in objects)
             {
                 MarkDestroyed(go);
@@ -335,21 +325,7 @@ namespace UnityEngine
                 {
                     behaviours.Add(behaviour);
                 }
-                foreach (Behaviour b in behaviours)
-                {
-                    if (b.m_on)
-                    {
-                        b.m_on = false;
-                        Send(b, "OnDisable");
-                    }
-                }
-                foreach (Behaviour b in behaviours)
-                {
-                    if (b.m_awoken)
-                    {
-                        Send(b, "OnDestroy");
-                    }
-                }
+                Retire(behaviours);
                 if (obj is GameObject dead)
                 {
                     dead.transform.m_parent?.m_children.Remove(dead.transform);
@@ -366,6 +342,26 @@ namespace UnityEngine
             s_behaviours.RemoveAll(o => o.m_destroyed);
             s_colliders.RemoveAll(o => o.m_destroyed);
             s_bodies.RemoveAll(o => o.m_destroyed);
+        }
+
+        // OnDisable for those that are on, then OnDestroy for those that woke.
+        private static void Retire(List<Behaviour> behaviours)
+        {
+            foreach (Behaviour b in behaviours)
+            {
+                if (b.m_on)
+                {
+                    b.m_on = false;
+                    Send(b, "OnDisable");
+                }
+            }
+            foreach (Behaviour b in behaviours)
+            {
+                if (b.m_awoken)
+                {
+                    Send(b, "OnDestroy");
+                }
+            }
         }
 
         private static void Collect(GameObject gameObject, List<Behaviour> behaviours)
