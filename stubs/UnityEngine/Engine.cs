@@ -540,9 +540,15 @@ namespace UnityEngine
             }
         }
 
+        // Not destroyed, not part of a prefab, and active in the scene.
+        private static bool InScene(Component c)
+        {
+            return !c.m_destroyed && !c.gameObject.m_isPrefab && c.gameObject.activeInHierarchy;
+        }
+
         private static bool IsLive(Collider c)
         {
-            return !c.m_destroyed && c.enabled && !c.gameObject.m_isPrefab && c.gameObject.activeInHierarchy;
+            return c.enabled && InScene(c);
         }
 
         // Gravity, then trigger messages for overlapping pairs with at least one trigger.
@@ -550,7 +556,7 @@ namespace UnityEngine
         {
             foreach (Rigidbody body in s_bodies.ToArray())
             {
-                if (!body.m_destroyed && !body.gameObject.m_isPrefab && body.gameObject.activeInHierarchy && body.useGravity && !body.isKinematic)
+                if (InScene(body) && body.useGravity && !body.isKinematic)
                 {
                     body.velocity += new Vector3(0f, -9.81f, 0f) * Time.deltaTime;
                     body.transform.position += body.velocity * Time.deltaTime;
@@ -651,8 +657,7 @@ namespace UnityEngine
         {
             foreach (Behaviour b in s_behaviours)
             {
-                if (b is Camera camera && !camera.m_destroyed && camera.enabled && !camera.gameObject.m_isPrefab
-                    && camera.gameObject.activeInHierarchy && camera.tag == "MainCamera")
+                if (b is Camera camera && camera.enabled && InScene(camera) && camera.tag == "MainCamera")
                 {
                     return camera;
                 }
