@@ -25,11 +25,6 @@ public class CombatTests
         return Object.Instantiate(prefab, GameManager.instance.mapManager.GetMap().transform);
     }
 
-    private static List<Coin> ActiveCoins()
-    {
-        return Field<List<Coin>>(CoinFactory.instance, "m_activeCoins");
-    }
-
     [Fact]
     public void PlayerMovesAtItsSpeedFacingTheMove()
     {

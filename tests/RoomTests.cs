@@ -195,7 +195,7 @@ public class RoomTests
         GameManager.instance.mapManager.LoadMap(0);
         Enemy melee = GameManager.instance.mapManager.GetMap().transform.GetChild(0).GetComponent<Enemy>();
         melee.Hit(3);
-        Assert.Equal(6, Field<List<Coin>>(CoinFactory.instance, "m_activeCoins").Count);
+        Assert.Equal(6, ActiveCoins().Count);
     }
 
     [Fact]
