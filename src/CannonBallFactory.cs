@@ -115,11 +115,12 @@ public class CannonBallFactory : MonoBehaviour
                     ball.transform.parent.SetParent(null);
                     Destroy(orbiterParent);
                 }
-                // All child balls go back to the pool before the parent is destroyed, so none of
-                // them is lost with it.
-                for(int i = 0; i < ballParent.transform.childCount; i++)
+                // All child balls go back to the pool and are detached before the parent is
+                // destroyed, so none of them is lost with it.
+                for(int i = ballParent.transform.childCount - 1; i >= 0; i--)
                 {
                     m_inactiveCannonBalls.Add(ballParent.transform.GetChild(i).gameObject.GetComponent<CannonBall>());
+                    ballParent.transform.GetChild(i).SetParent(null);
                 }
                 // Detached so Destroy(ballParent) does not take this pooled ball with it.
                 ball.transform.SetParent(null);

@@ -155,7 +155,7 @@ public class Enemy : MonoBehaviour
         Debug.Log("Enemy has been hit");
         Instantiate(m_damageTakenParticlesPrefab, transform);
         m_life -= amount;
-        if (m_life <= 0)
+        if (m_life <= 0 && m_life + amount > 0)
         {
             Die();
         }

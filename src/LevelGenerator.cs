@@ -69,9 +69,8 @@ public class LevelGenerator : MonoBehaviour
 
         while(adjacentPossiblePositions.Count > 0 && remainingRooms > 0)
         {
-            // The upper bound is exclusive, so the last neighbour left in the list is never the
-            // one picked while two or more remain.
-            int index = Random.Range(0, adjacentPossiblePositions.Count-1);
+            // The upper bound is exclusive, so this picks any neighbour left in the list.
+            int index = Random.Range(0, adjacentPossiblePositions.Count);
 
             remainingRooms = RecursivelyGenerateLevel(parameters, adjacentPossiblePositions[index], remainingRooms);
 
@@ -87,7 +86,7 @@ public class LevelGenerator : MonoBehaviour
         m_plan = new Dictionary<int, Dictionary<int, MapDescriptorWithIndex>>();
         m_mapDatas = new List<LevelDescriptor.MapData>();
 
-        LevelDescriptor generatedLevel= new LevelDescriptor();
+        LevelDescriptor generatedLevel= ScriptableObject.CreateInstance<LevelDescriptor>();
 
         RecursivelyGenerateLevel(parameters, Vector2Int.zero, parameters.roomsAmount);
 

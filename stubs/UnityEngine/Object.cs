@@ -175,6 +175,11 @@ namespace UnityEngine
         {
             Engine.InitLists(this);
         }
+
+        public static T CreateInstance<T>() where T : ScriptableObject, new()
+        {
+            return new T();
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
