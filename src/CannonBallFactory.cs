@@ -122,8 +122,6 @@ public class CannonBallFactory : MonoBehaviour
                     m_inactiveCannonBalls.Add(ballParent.transform.GetChild(i).gameObject.GetComponent<CannonBall>());
                     ballParent.transform.GetChild(i).SetParent(null);
                 }
-                // Detached so Destroy(ballParent) does not take this pooled ball with it.
-                ball.transform.SetParent(null);
                 Destroy(ballParent);
             }
         }
