@@ -82,8 +82,7 @@ public class GameManager : MonoBehaviour
 
     public int EnemyCount()
     {
-        // Cast to object to make this a plain C# null check on the list.
-        if ((object)enemies != null)
+        if (enemies != null)
         {
             return enemies.Count;
         }

@@ -45,9 +45,8 @@ public class HUDManager : MonoBehaviour
             skill2image.color = new Color(1f,1f,1f,0.5f);
         }
 
-        // The ultimate timer and cooldown are cast to float so the ratio is not cut down by
-        // integer division.
-        fillAmount = (float)GameManager.instance.player.ultimateAttackTimer / (float)GameManager.instance.player.ultimateAttackCooldown;
+        // The ultimate timer is cast to float so the ratio is not cut down by integer division.
+        fillAmount = (float)GameManager.instance.player.ultimateAttackTimer / GameManager.instance.player.ultimateAttackCooldown;
 
         if(fillAmount >= 1f)
         {

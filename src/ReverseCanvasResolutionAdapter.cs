@@ -11,7 +11,7 @@ public class ReverseCanvasResolutionAdapter : MonoBehaviour
 
     void Start()
     {
-        float deviceAspect = (float)scaler.referenceResolution.x / (float)scaler.referenceResolution.y;
+        float deviceAspect = scaler.referenceResolution.x / scaler.referenceResolution.y;
         float cameraAspect = Camera.main.aspect;
         scaler.matchWidthOrHeight = deviceAspect > cameraAspect ? 1 : 0;
     }
