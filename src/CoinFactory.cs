@@ -88,7 +88,7 @@ public class CoinFactory : MonoBehaviour
             // Upward speed is between force and 2×force, so each coin is launched upward; with
             // force 3, x and z lie in [-3, 3] and y in [3, 6].
             Vector3 velocity = new Vector3(Random.Range(-force, force), Random.Range(force, 2 * force), Random.Range(-force, force));
-            GameObject newCoin = Create(origin).GetComponent<Rigidbody>().gameObject;
+            GameObject newCoin = Create(origin).gameObject;
             newCoin.GetComponent<Rigidbody>().velocity = velocity;
         }
     }
