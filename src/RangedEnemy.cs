@@ -31,7 +31,7 @@ public class RangedEnemy : Enemy
         }
         m_stunTimer += Time.deltaTime;
         // No actions during the stun.
-        if (m_stunTimer < m_stunDuration) return;        // Pas d'actions pendant le stun
+        if (m_stunTimer < m_stunDuration) return;
 
         if (m_attackTimer > m_animationDelay && !m_attackLaunched)
         {
