@@ -196,16 +196,15 @@ public class MmeBroadside : Enemy
     }
 
     /// <summary>
-    /// Links a ball to the shared orbit nodes and also makes it curve; howMuch is the number of
-    /// balls that share the orbit.
+    /// Links a ball to the shared orbit nodes and also makes it curve.
     /// </summary>
-    private void SetGravityBall(CannonBall ball, Transform rotationParent, Transform parent, int howMuch)
+    private void SetGravityBall(CannonBall ball, Transform rotationParent, Transform parent, int numberOfBallsOrbiting)
     {
         ball.isGravitating = true;
         ball.parentOfAllBalls = parent;
         ball.rotationCenter = rotationParent;
         ball.orbitSpeed = 240f;
-        ball.numberOfBallsOrbiting = howMuch;
+        ball.numberOfBallsOrbiting = numberOfBallsOrbiting;
 
         ball.isCurved = true;
         ball.curveDuration = 2f;
